@@ -1,0 +1,15 @@
+/// <summary>
+/// Each value must equal a scene name in the build settings exactly, or loading that scene fails at
+/// runtime.
+/// </summary>
+public class LevelNames
+{
+	public const string LOADING_SCREEN = "LoadingScreen";
+	public const string WORLD_MAP = "WorldMap";
+	public const string INTRO_COMIC = "Comic1";
+	public const string ZEUS_COMIC = "Comic2";
+	public const string LEVEL_01 = "Level01";
+	public const string LEVEL_02 = "Level02";
+	public const string LEVEL_03 = "Level03";
+	public const string LEVEL_04 = "Level04";
+}
