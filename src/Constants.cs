@@ -1,0 +1,10 @@
+public class Constants {
+
+	public enum IDestroyableType {
+		UNDECLARED,
+		FINISH,
+		SHEEP,
+		PILLAR,
+		OBJECT
+	}
+}
