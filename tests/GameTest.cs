@@ -14,7 +14,7 @@ public abstract class GameTest
 {
 	protected GameTest()
 	{
-		Environment.SetEnvironmentVariable("PLAYERPREFS_FILE", Path.Combine(Path.GetTempPath(), "sheep-tests-prefs.json"));
+		Environment.SetEnvironmentVariable("PLAYERPREFS_FILE", Path.Combine(AppContext.BaseDirectory, "PlayerPrefs.json"));
 		Debug.printToConsole = false;
 		Host.SceneBuilder = Scenes.Build;
 		Host.ClearScene();
