@@ -24,8 +24,8 @@ public class DangerZone : MonoBehaviour {
 			return;
 
 		EventManager.FireOnExitDangerZone(c.gameObject, this.gameObject);
-		// Sheep destroyed while inside (snatched by the cyclops) never exit.
-		this.sheepInside.RemoveAll(s => s == null);
+		// Sheep taken away while inside (snatched by the cyclops) never exit.
+		this.sheepInside.RemoveAll(s => s == null || !s.gameObject.activeInHierarchy);
 		if(this.sheepInside.Count == 0)
 			EventManager.FireOnLastSheepExitDangerZone(sheep);
 	}

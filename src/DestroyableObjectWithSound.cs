@@ -22,9 +22,6 @@ public class DestroyableObjectWithSound : MonoBehaviour, IDestroyable {
 	}
 
 	public virtual void Destroy(int attackPower) {
-		// Start may not have run yet if the strike comes in the object's first frame.
-		if(this.audioPool == null)
-			this.audioPool = SceneSingleton<AudioPool>.Instance;
 		this.audioPool.PlaySound(-1, this.volume, this.destroySound);
 		Destroy(this.gameObject);
 	}

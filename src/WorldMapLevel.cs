@@ -12,23 +12,17 @@ public class WorldMapLevel : MonoBehaviour {
 	public TextMesh sheepLabel;
 	public TextMesh flowerLabel;
 
-	public bool IsLocked { get; private set; }
-
 	private void Start() {
 		this.UpdateLockState();
 		this.UpdateLevelLabels();
 	}
 
 	public void UpdateLockState() {
-		this.IsLocked = !string.IsNullOrEmpty(this.previousLevelName) && !IOManager.PlayerStatistics.HasCompletedLevel(this.previousLevelName);
-		if(this.lockObject != null)
-			this.lockObject.SetActive(this.IsLocked);
+		this.lockObject.SetActive(!string.IsNullOrEmpty(this.previousLevelName) && !IOManager.PlayerStatistics.HasCompletedLevel(this.previousLevelName));
 	}
 
 	public void UpdateLevelLabels() {
-		if(this.sheepLabel != null)
-			this.sheepLabel.text = IOManager.PlayerStatistics.GetCollectedSheepCount(this.levelName).ToString();
-		if(this.flowerLabel != null)
-			this.flowerLabel.text = IOManager.PlayerStatistics.GetCollectedFlowerCount(this.levelName).ToString();
+		this.sheepLabel.text = IOManager.PlayerStatistics.GetCollectedSheepCount(this.levelName).ToString();
+		this.flowerLabel.text = IOManager.PlayerStatistics.GetCollectedFlowerCount(this.levelName).ToString();
 	}
 }
