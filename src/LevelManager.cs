@@ -185,7 +185,7 @@ public class LevelManager : MonoBehaviour
 
 		if(sheepObject.GetComponent<DestroyableSheep>().isScorched)
 		{
-			penalty += ScoreModifiers.scorchedSheepPenalty;
+			penalty += (int)(ScoreModifiers.scorchedSheepPenalty * multiplier);
 		}
 	}
 }
