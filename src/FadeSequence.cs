@@ -58,6 +58,7 @@ public class FadeSequence : MonoBehaviour {
 			timer += Time.deltaTime;
 			yield return null;
 		}
+		ChangeOpacity(fadeObject, targetAlpha);
 	}
 
 	private static void ChangeOpacity(FadeObject fadeObject, float alpha) {

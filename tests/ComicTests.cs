@@ -22,7 +22,7 @@ public class ComicTests : GameTest
 		Assert.All(panels.fadeSequence, p => Assert.Equal(0, Alpha(p)));
 		panels.FadeNext();
 		Seconds(0.6f);
-		Assert.InRange(Alpha(panels.fadeSequence[0]), 0.95f, 1);
+		Assert.Equal(1, Alpha(panels.fadeSequence[0]));
 		Assert.Equal(0, Alpha(panels.fadeSequence[1]));
 		panels.FadeNext();
 		Seconds(0.25f);
@@ -61,7 +61,7 @@ public class ComicTests : GameTest
 		Seconds(0.6f);
 
 		Assert.Single(Errors);
-		Assert.All(panels.fadeSequence, p => Assert.InRange(Alpha(p), 0.95f, 1));
+		Assert.All(panels.fadeSequence, p => Assert.Equal(1, Alpha(p)));
 	}
 
 	[Fact]
