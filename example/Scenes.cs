@@ -119,6 +119,8 @@ public static class Scenes
 		sheep.wool = wool.gameObject;
 		sheep.meshResources.woolRenderer = wool;
 		sheep.meshResources.sheepRenderer = body;
+		sheep.meshResources.fatWoolMaterial = new Material();
+		sheep.meshResources.fatSheepMaterial = new Material();
 		sheep.feedbackPlusGameObject = Marker<FeedbackElementTrigger>("FeedbackPlus", prefab);
 		sheep.feedbackMinusGameObject = Marker<FeedbackElementTrigger>("FeedbackMinus", prefab);
 		sheep.feedbackExclamationMarkGameObject = Marker<FeedbackElementToggle>("FeedbackExclamation", prefab);

@@ -38,8 +38,6 @@ public class FlowerTests : GameTest
 		var flower = TheFlower;
 		var first = AllSheep[0];
 		first.GetComponent<Wool>().woolCap = 104;
-		// The fat look's materials, as the sheep prefab holds them.
-		first.meshResources.fatWoolMaterial = first.meshResources.fatSheepMaterial = new Material();
 		Place(first, flower.transform.position);
 		Seconds(2);
 

@@ -42,7 +42,9 @@ public class LevelEndTests : GameTest, IDisposable
 	{
 		OpenLevel("Level02", 3);
 		var sheep = AllSheep;
+		// Both are scorched; the one that dies in the fold takes its penalty back.
 		sheep[0].GetComponent<DestroyableSheep>().Destroy(1);
+		sheep[1].GetComponent<DestroyableSheep>().Destroy(1);
 		ToFold(sheep[0]);
 		ToFold(sheep[1]);
 		// A sheep dying in the fold moves from the fold's count to the dead.

@@ -100,7 +100,7 @@ public class ProgressTests : GameTest
 		var first = Marker("Level01", "");
 		var tools = new GameObject("Tools").AddComponent<PantheonTestTools>();
 		Host.Frame();
-		Assert.False(marker.IsLocked);
+		Assert.False(marker.lockObject.activeSelf);
 		Assert.Equal("2", first.sheepLabel.text);
 
 		tools.BuyWool();
@@ -115,8 +115,8 @@ public class ProgressTests : GameTest
 		Assert.Equal(wool, Stats.Wool);
 		Assert.Empty(Stats.CompletedLevels);
 		Assert.Empty(Stats.GodPowers);
-		Assert.True(marker.IsLocked && marker.lockObject.activeSelf);
-		Assert.False(first.IsLocked);
+		Assert.True(marker.lockObject.activeSelf);
+		Assert.False(first.lockObject.activeSelf);
 		Assert.Equal("0", first.sheepLabel.text);
 		Assert.DoesNotContain("Level01", PlayerPrefs.GetString("PlayerStatistics"));
 
@@ -149,8 +149,8 @@ public class ProgressTests : GameTest
 		var level04 = Marker("Level04", "Level03");
 		var level05 = Marker("Level05", "Level04");
 		Host.Frame();
-		Assert.True(level04.IsLocked && level04.lockObject.activeSelf);
-		Assert.False(level05.IsLocked || level05.lockObject.activeSelf);
+		Assert.True(level04.lockObject.activeSelf);
+		Assert.False(level05.lockObject.activeSelf);
 		Assert.Equal("1", level04.sheepLabel.text);
 		Assert.Equal("0", level04.flowerLabel.text);
 	}
