@@ -171,6 +171,8 @@ namespace UnityEngine
 					return;
 				foreach (var mb in ready)
 				{
+					if (mb.destroyed || !mb.enabled || !mb.gameObject.activeInHierarchy)
+						continue;
 					pendingStart.Remove(mb);
 					mb.started = true;
 					Send(mb, "Start");
