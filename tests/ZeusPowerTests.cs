@@ -88,7 +88,7 @@ public class ZeusPowerTests : GameTest
 	{
 		var zeus = OpenWithZeus(0);
 		Assert.False(zeus.enabled);
-		Assert.False(Icon.gameObject.activeSelf);
+		Assert.Null(GameObject.Find("ZeusWithCooldownGUI"));
 	}
 
 	[Fact]

@@ -47,9 +47,8 @@ namespace UnityEngine
 
 		public static T[] FindObjectsOfType<T>() where T : Object
 		{
-			if (typeof(T) == typeof(GameObject))
-				return Engine.SceneObjects().Cast<T>().ToArray();
-			return Engine.SceneObjects().SelectMany(go => go.components).OfType<T>().ToArray();
+			var active = Engine.SceneObjects().Where(go => go.activeInHierarchy);
+			return typeof(T) == typeof(GameObject) ? active.Cast<T>().ToArray() : active.SelectMany(go => go.components).OfType<T>().ToArray();
 		}
 
 		public static T FindObjectOfType<T>() where T : Object { return FindObjectsOfType<T>().FirstOrDefault(); }
