@@ -214,7 +214,6 @@ namespace UnityEngine
 	public static class Random
 	{
 		static System.Random random = new System.Random(1);
-		public static int seed { set { random = new System.Random(value); } }
 		public static float value { get { return (float)random.NextDouble(); } }
 		public static float Range(float min, float max) { return min + (max - min) * value; }
 		public static int Range(int min, int max) { return max <= min ? min : random.Next(min, max); }

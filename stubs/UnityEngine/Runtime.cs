@@ -126,12 +126,10 @@ namespace UnityEngine
 		public static void Quit() { Engine.Quit(); }
 	}
 
-	/// <summary>Assets the host registers by path; any other path loads a blank placeholder.</summary>
+	/// <summary>No assets ship: each path loads a blank placeholder, the same one each time.</summary>
 	public static class Resources
 	{
 		static readonly Dictionary<string, Object> assets = new Dictionary<string, Object>();
-
-		public static void Register(string path, Object asset) { assets[path] = asset; }
 
 		public static Object Load(string path, Type systemTypeInstance)
 		{
@@ -144,7 +142,7 @@ namespace UnityEngine
 
 	public static class Handheld
 	{
-		public static int vibrations { get; private set; }
-		public static void Vibrate() { vibrations++; }
+		/// <summary>There is no device to vibrate.</summary>
+		public static void Vibrate() { }
 	}
 }
