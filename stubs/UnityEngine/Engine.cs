@@ -301,7 +301,7 @@ namespace UnityEngine
 					copy.SetValue(CopyValue(array.GetValue(i), map), i);
 				return copy;
 			}
-			if ((value.GetType().Attributes & TypeAttributes.Serializable) != 0 && !(value is IEnumerable))
+			if (value.GetType().IsDefined(typeof(SerializableAttribute), false) && !(value is IEnumerable))
 			{
 				var copy = memberwiseClone.Invoke(value, null);
 				map[value] = copy;
@@ -321,7 +321,7 @@ namespace UnityEngine
 					continue;
 				if (type.IsArray)
 					field.SetValue(target, Array.CreateInstance(type.GetElementType(), 0));
-				else if (type.IsClass && (type.Attributes & TypeAttributes.Serializable) != 0 && type.GetConstructor(Type.EmptyTypes) != null && type != typeof(string) && !typeof(Delegate).IsAssignableFrom(type))
+				else if (type.IsClass && type.IsDefined(typeof(SerializableAttribute), false) && type.GetConstructor(Type.EmptyTypes) != null && type != typeof(string) && !typeof(Delegate).IsAssignableFrom(type))
 					field.SetValue(target, Activator.CreateInstance(type));
 			}
 		}
