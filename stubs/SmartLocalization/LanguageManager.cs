@@ -22,7 +22,10 @@ namespace SmartLocalization
 		private readonly Dictionary<string, string> texts;
 
 		public delegate void ChangeLanguageEventHandler(LanguageManager thisLanguageManager);
+		// Only en-GB is served, so the language never changes and nothing raises this.
+#pragma warning disable CS0067
 		public event ChangeLanguageEventHandler OnChangeLanguage;
+#pragma warning restore CS0067
 
 		public static LanguageManager Instance
 		{
