@@ -67,7 +67,10 @@ public static class Scenes
 		Add<LevelManager>("LevelManager");
 		Add<AudioPool>("AudioPool");
 		Add<TimeManager>("TimeManager");
-		Add<ZeusPower>("ZeusPower").gameObject.AddComponent<RawImage>();
+		var zeus = Add<ZeusPower>("ZeusPower");
+		zeus.gameObject.AddComponent<RawImage>();
+		zeus.cooldownTimeInSeconds = new[] { 10, 6, 3 };
+		zeus.LightningParticleSystem = Host.NewPrefab("Bolt");
 
 		var goal = Add<GoalSegment>("Goal");
 		goal.tag = Tags.GOAL;

@@ -10,13 +10,6 @@ public class PillarAndTutorialTests : GameTest
 	static ZeusPower OpenWithZeus(string level)
 	{
 		IOManager.PlayerStatistics.GodPowers = new List<GodPower> { new GodPower(God.Zeus, 1) };
-		Host.SceneBuilder = scene =>
-		{
-			Scenes.Build(scene);
-			var zeus = Object.FindObjectOfType<ZeusPower>();
-			zeus.cooldownTimeInSeconds = new[] { 10, 6, 3 };
-			zeus.LightningParticleSystem = Host.NewPrefab("Bolt");
-		};
 		OpenLevel(level, 1);
 		return ZeusPower.Instance;
 	}

@@ -12,9 +12,6 @@ public class ZeusPowerTests : GameTest
 		Host.SceneBuilder = scene =>
 		{
 			Scenes.Build(scene);
-			var zeus = Object.FindObjectOfType<ZeusPower>();
-			zeus.cooldownTimeInSeconds = new[] { 10, 6, 3 };
-			zeus.LightningParticleSystem = Host.NewPrefab("Bolt");
 			var icon = Scenes.Add<ZeusPowerIconController>("ZeusWithCooldownGUI");
 			icon.chargeObject = Scenes.Add<RawImage>("Charge", icon.transform).gameObject;
 			icon.chargeObject.GetComponent<RectTransform>().sizeDelta = new Vector2(100, 100);
