@@ -13,6 +13,8 @@ public class AnalyticsManager : PersistentSingleton<AnalyticsManager>
 	{
 		AnalyticsManager instance = Instance;
 		base.Start();
+		if(instance != this)
+			return;
 		GA.API.Design.NewEvent("Application:Start:Time:" + System.DateTime.Now);
 		LevelEvents.OnSheepDies += HandleSheepDeath;
 		LevelEvents.OnLevelStart += HandleLevelStart;

@@ -32,7 +32,7 @@ public class WoolPack : MonoBehaviour {
 
 
 		/// <summary>
-		/// Never set in the shown code, so it keeps its default of 0 here.
+		/// The pack's price from its cost key, in whole currency units.
 		/// </summary>
 		public int PriceInSmartLocalizationUnit { get; private set; }
 
@@ -91,6 +91,7 @@ public class WoolPack : MonoBehaviour {
 				// The wool gained comes from localization text; a missing key gives 0 wool, a
 				// non-integer value throws.
 				wool = LanguageManager.Instance.HasKey (woolPackGainKey) ? int.Parse (LanguageManager.Instance.GetTextValue (woolPackGainKey)) : 0;
+				PriceInSmartLocalizationUnit = LanguageManager.Instance.HasKey (woolPackCostKey) ? int.Parse (LanguageManager.Instance.GetTextValue (woolPackCostKey)) : 0;
 		}
 
 		void Update () {

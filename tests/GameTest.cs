@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -18,6 +19,11 @@ public abstract class GameTest
 		Debug.printToConsole = false;
 		Host.SceneBuilder = Scenes.Build;
 		Host.ClearScene();
+		// A new player starts a new app, so the analytics that an earlier test left running go.
+		foreach (var analytics in UnityEngine.Object.FindObjectsOfType<AnalyticsManager>())
+			UnityEngine.Object.Destroy(analytics.gameObject);
+		Host.Frame();
+		typeof(PersistentSingleton<AnalyticsManager>).GetField("applicationIsQuitting", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
 		PlayerPrefs.DeleteAll();
 		IOManager.Reset(true, true, true, false, true);
 		Debug.Logged.Clear();

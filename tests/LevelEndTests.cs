@@ -82,11 +82,12 @@ public class LevelEndTests : GameTest, IDisposable
 	[Fact]
 	public void AnalyticsReportStartLevelCompletionAndQuit()
 	{
+		StartAt("Level01", 1);
 		StartAt("Level02", 1);
 		ToFold(AllSheep[0]);
 		Application.Quit();
 
-		Assert.Contains(GA.Events, e => e.StartsWith("Design Application:Start:Time:"));
+		Assert.Single(GA.Events, e => e.StartsWith("Design Application:Start:Time:"));
 		Assert.Contains("Design Level:Completion:Collection:Level02:Sheep 1", GA.Events);
 		Assert.Contains("Design Level:Completion:Collection:Level02:Flowers 0", GA.Events);
 		Assert.Contains("Design Level:Completion:Collection:Level02:Wool 100", GA.Events);
@@ -119,6 +120,6 @@ public class LevelEndTests : GameTest, IDisposable
 		Assert.Contains("Design Death:Sheep:z 4", GA.Events);
 		Assert.Contains("Design Level:PrematureEnd:AllSheepLost:Level02 " + z, GA.Events);
 		Assert.Single(GA.Events, "Design RealMoneyPurchase:FirstPurchaseAtLevel: 0");
-		Assert.Equal(2, GA.Events.FindAll(e => e == "Business RealMoneyPurchase:Wool GBP 0").Count);
+		Assert.Equal(2, GA.Events.FindAll(e => e == "Business RealMoneyPurchase:Wool GBP 100").Count);
 	}
 }
