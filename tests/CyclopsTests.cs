@@ -82,9 +82,12 @@ public class CyclopsTests : GameTest
 		Host.Frames(2);
 		Assert.Equal(Sheep.SheepState.GRASSING, a.State);
 
-		a.transform.position = new Vector3(0, 0, 2);
+		var deathZone = Scenes.Add<DeathZone>("DeathZone", cyclops.transform);
+		deathZone.transform.position = cyclops.transform.position + new Vector3(0, 0, 3);
+		deathZone.gameObject.AddComponent<BoxCollider>().isTrigger = true;
+		Host.Frame();
+		a.transform.position = deathZone.transform.position;
 		Host.Frames(2);
-		EventManager.FireOnEnterDeathZone(a);
 		Assert.True(cyclops.trailCyclopsHand.enabled && animator.GetBool("GrabRight"));
 		animator.Play("Grab");
 		a.transform.position = cyclops.transform.position;
