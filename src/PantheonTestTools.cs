@@ -28,9 +28,8 @@ public class PantheonTestTools : MonoBehaviour {
 		}
 
 		public void UnlockAllLevels () {
-				// Names are "Level0" plus the number, so level 10 becomes "Level010".
 				for (int i = 1; i <= 20; i++) {
-						IOManager.PlayerStatistics.CompleteLevel ("Level0" + i, 1, 0, 0, 0, false);
+						IOManager.PlayerStatistics.CompleteLevel ("Level" + i.ToString ("00"), 1, 0, 0, 0, false);
 				}
 				IOManager.PlayerStatistics.CompleteLevel ("Comic1", 1, 0, 0, 0, false);
 				IOManager.PlayerStatistics.CompleteLevel ("Comic2", 1, 0, 0, 0, false);

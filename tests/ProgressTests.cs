@@ -105,7 +105,7 @@ public class ProgressTests : GameTest
 
 		tools.BuyWool();
 		tools.UnlockAllLevels();
-		Assert.True(Stats.HasCompletedLevel("Comic2"));
+		Assert.True(Stats.HasCompletedLevel("Comic2") && Stats.HasCompletedLevel("Level10") && Stats.HasCompletedLevel("Level20"));
 		Assert.True(Stats.HasGodPower(God.Hermes));
 		Assert.Contains("Comic2", PlayerPrefs.GetString("PlayerStatistics"));
 		var wool = Stats.Wool;
