@@ -88,7 +88,7 @@ namespace UnityEngine
 			set
 			{
 				sharedMaterial = value;
-				ownMaterial = true;
+				ownMaterial = false;
 			}
 		}
 
