@@ -67,10 +67,6 @@ public static class Scenes
 		Add<LevelManager>("LevelManager");
 		Add<AudioPool>("AudioPool");
 		Add<TimeManager>("TimeManager");
-		var zeus = Add<ZeusPower>("ZeusPower");
-		zeus.gameObject.AddComponent<RawImage>();
-		zeus.cooldownTimeInSeconds = new[] { 10, 6, 3 };
-		zeus.LightningParticleSystem = Host.NewPrefab("Bolt");
 
 		var goal = Add<GoalSegment>("Goal");
 		goal.tag = Tags.GOAL;
@@ -92,6 +88,10 @@ public static class Scenes
 		var wind = Add<WindControlManager>("WindControlManager");
 		wind.wind = WindPrefab();
 		wind.terrainLayer = LayerMask.GetMask(Layers.TERRAIN);
+		var zeus = Add<ZeusPower>("ZeusPower");
+		zeus.gameObject.AddComponent<RawImage>();
+		zeus.cooldownTimeInSeconds = new[] { 10, 6, 3 };
+		zeus.LightningParticleSystem = Host.NewPrefab("Bolt");
 	}
 
 	public static AudioClip Clip(float length)

@@ -49,6 +49,8 @@ public class ZeusPowerTests : GameTest
 		Assert.True(zeus.selected && icon.lightningBall.activeSelf);
 		Assert.Same(icon.selectedBackground, icon.backgroundObject.GetComponent<Image>().sprite);
 		Tap(sheep.transform.position + new Vector3(0.3f, 0, 0));
+		Tap(sheep.transform.position + new Vector3(0.3f, 0, 0), TouchPhase.Ended);
+		Assert.Empty(Object.FindObjectsOfType<Wind>());
 		Seconds(0.35f);
 
 		Assert.False(zeus.selected || icon.lightningBall.activeSelf || icon.glowObject.activeSelf);
