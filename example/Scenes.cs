@@ -11,9 +11,8 @@ public static class Scenes
 	{
 		if (scene == LevelNames.LOADING_SCREEN)
 		{
-			var start = new GameObject("LoadingScreen");
-			start.AddComponent<LoadingScreen>();
-			start.AddComponent<AnalyticsManager>();
+			new GameObject("LoadingScreen").AddComponent<LoadingScreen>();
+			new GameObject("Analytics").AddComponent<AnalyticsManager>();
 		}
 		else if (scene == LevelNames.INTRO_COMIC)
 			Comic1();
