@@ -376,11 +376,13 @@ namespace UnityEngine
 
 		internal static void UnloadScene()
 		{
+			Application.isLoadingLevel = true;
 			foreach (var go in SceneObjects().Where(go => go.transform.parent == null && !go.dontDestroyOnLoad))
 				DestroyNow(go);
 			ProcessDestroys();
 			pendingStart.RemoveAll(mb => mb.destroyed);
 			Physics.Forget();
+			Application.isLoadingLevel = false;
 		}
 		#endregion
 

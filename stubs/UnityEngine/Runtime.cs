@@ -40,7 +40,7 @@ namespace UnityEngine
 		internal static void Clear()
 		{
 			touches = new Touch[0];
-			anyKey = mouseButtonDown = false;
+			anyKey = mouseButtonDown = EventSystems.EventSystem.current.pointerOverUI = false;
 		}
 	}
 
@@ -119,6 +119,7 @@ namespace UnityEngine
 	public static class Application
 	{
 		public static string loadedLevelName { get; internal set; } = "";
+		public static bool isLoadingLevel { get; internal set; }
 
 		/// <summary>At the end of the frame the scene goes, but for kept objects, and the host's scene builder builds the named one.</summary>
 		public static void LoadLevel(string name) { Engine.levelToLoad = name; }

@@ -1,5 +1,5 @@
 // Stands in for the Unity engine's UI (UnityEngine.UI, UnityEngine.EventSystems): plain holders of
-// what the scripts set and read. No pointer is ever over the UI.
+// what the scripts set and read. A pointer is over the UI only in a frame where the host says so.
 namespace UnityEngine
 {
 	public class RectTransform : Component
@@ -42,8 +42,10 @@ namespace UnityEngine.EventSystems
 	public class EventSystem
 	{
 		public static EventSystem current { get; } = new EventSystem();
-		public bool IsPointerOverGameObject() { return false; }
-		public bool IsPointerOverGameObject(int pointerId) { return false; }
+		/// <summary>Set by the host for a frame: the pointers are over a UI element.</summary>
+		public bool pointerOverUI;
+		public bool IsPointerOverGameObject() { return pointerOverUI; }
+		public bool IsPointerOverGameObject(int pointerId) { return pointerOverUI; }
 	}
 
 	public class EventTrigger : MonoBehaviour { }
