@@ -81,8 +81,8 @@ public class PersistentSingleton<T> : MonoBehaviour where T : MonoBehaviour
 
   public void OnDestroy ()
   {
-    // Any destruction of the real instance is treated as application shutdown.
-    if (IgnoreDestroy == false)
+    // Destruction of the instance that Instance handed out is treated as application shutdown.
+    if (IgnoreDestroy == false && _instance == this)
     {
       applicationIsQuitting = true;
     }

@@ -30,8 +30,8 @@ public class SceneSingleton<T> : MonoBehaviour where T : MonoBehaviour
   {
     get
     {
-      // Between OnDestroy and the next Awake, Instance returns null.
-      if (isDestroying == true)
+      // While a scene loads, between OnDestroy and the next Awake, Instance returns null.
+      if (isDestroying == true && Application.isLoadingLevel)
       {
         Debug.LogWarning("[Singleton] Instance '" + typeof(T) + "' already destroyed." + " Won't create again - returning null.");
         return null;
@@ -106,8 +106,9 @@ public class SceneSingleton<T> : MonoBehaviour where T : MonoBehaviour
   /// </summary>
   public virtual void OnDestroy ()
   {
-    // Clears the cache so the next scene's Instance searches again.
+    // Clears the cache and the flags so the next scene's Instance searches again.
     _instance = null;
+    wasInSceneOnLoad = createdInstanceDuringRuntime = false;
     isDestroying = true;
   }
 }

@@ -27,6 +27,20 @@ public class StartTests : GameTest
 	}
 
 	[Fact]
+	public void SingletonsGoneWithTheirSceneAreMadeAgainOnDemand()
+	{
+		OpenLevel();
+		Application.LoadLevel(LevelNames.INTRO_COMIC);
+		Host.Frames(2);
+		Assert.NotNull(SceneSingleton<AudioPool>.Instance);
+
+		// Placed in a scene that goes before anything asks for it.
+		Host.Build(() => new GameObject("Analytics").AddComponent<AnalyticsManager>());
+		Host.ClearScene();
+		Assert.NotNull(AnalyticsManager.Instance);
+	}
+
+	[Fact]
 	public void StartOpensTheSavedLevelAndKeepsTheSheepCount()
 	{
 		PlayerPrefs.SetString(PlayerPrefsKeys.LEVEL_TO_LOAD, LevelNames.LEVEL_02);
