@@ -209,10 +209,11 @@ public class Wind : MonoBehaviour
     oldPosition = transform.position;
     Ray ray = Camera.main.ScreenPointToRay(inputPos);
     RaycastHit rayHit;
-    // On a miss, rayHit stays default, so the gust jumps to one radius above the world origin.
+    // On a miss the gust stays where it is, so it gives no force this frame.
     if (!Physics.Raycast(ray, out rayHit, cameraMovement.cameraHeight * 2, terrainLayer.value))
     {
       Debug.LogError ("Swipe raycast did not hit the terrain layer");
+      return;
     }
     
     Vector3 baseCenter = new Vector3 (0, colliderRadius, 0);

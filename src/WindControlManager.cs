@@ -52,16 +52,16 @@ public class WindControlManager : SceneSingleton<WindControlManager> {
 
 		foreach(Touch t in Input.touches) {
 			// Touches over UI elements are ignored so that button presses never spawn or steer a
-			// wind.
-			if(EventSystem.current.IsPointerOverGameObject(t.fingerId) || ZeusPower.Instance.selected)
+			// wind; a finger lifted there still ends its wind.
+			if((t.phase == TouchPhase.Began || t.phase == TouchPhase.Moved) && EventSystem.current.IsPointerOverGameObject(t.fingerId) || ZeusPower.Instance.selected)
 				continue;
 
-			// Stationary and Canceled phases are not handled, so a canceled touch leaves its wind
-			// active until it is reused or destroyed.
+			// The Stationary phase is not handled; a canceled touch ends its wind as a lifted one.
 			switch(t.phase) {
 				case TouchPhase.Began: HandleInputBegin(t.fingerId, t.position);   break;
 				case TouchPhase.Moved: HandleInputUpdate(t.fingerId, t.position);  break;
-				case TouchPhase.Ended: HandleInputEnd(t.fingerId);                 break;
+				case TouchPhase.Ended:
+				case TouchPhase.Canceled: HandleInputEnd(t.fingerId);              break;
 			}
 		}
 	}
@@ -69,9 +69,11 @@ public class WindControlManager : SceneSingleton<WindControlManager> {
 	void HandleInputBegin(int fingerId, Vector2 inputPosition) {
 		var raycastHit = TerrainHit(inputPosition);
 
-		// A miss is only logged; the wind is still placed at the default hit point.
-		if(!raycastHit.collider)
+		// A miss is logged and starts no wind, which would stand at the default hit point.
+		if(!raycastHit.collider) {
 			Debug.LogError("Swipe raycast did not hit the terrain layer");
+			return;
+		}
 		
 		Wind currentWind   = GetWindInstance();
 		currentWind.transform.position = raycastHit.point;

@@ -57,6 +57,32 @@ public class HerdTests : GameTest
 		Assert.True(sheep.transform.position.x > start.x + 0.5f);
 	}
 
+	static void Finger(TouchPhase phase, Vector3 over, bool overUI = false)
+	{
+		Input.touches = new[] { new Touch { fingerId = 0, position = Camera.main.WorldToScreenPoint(over), phase = phase } };
+		UnityEngine.EventSystems.EventSystem.current.pointerOverUI = overUI;
+		Host.Frame();
+	}
+
+	[Fact]
+	public void OffTheTerrainAFingerMovesNoGustAndOverAButtonItStillEndsIt()
+	{
+		OpenLevel(sheep: 1);
+		Vector3 field = new Vector3(5, 0, 5), offTerrain = new Vector3(40, 0, 5);
+		Finger(TouchPhase.Began, offTerrain);
+		Assert.Null(Object.FindObjectOfType<Wind>());
+		Finger(TouchPhase.Ended, offTerrain);
+
+		Finger(TouchPhase.Began, field);
+		var gust = Object.FindObjectOfType<Wind>();
+		var at = gust.transform.position;
+		Finger(TouchPhase.Moved, offTerrain);
+		Assert.Equal(at, gust.transform.position);
+
+		Finger(TouchPhase.Ended, field, overUI: true);
+		Assert.False(gust.IsFingerTouching);
+	}
+
 	[Fact]
 	public void AFadedGustIsReusedByTheNextSwipe()
 	{
