@@ -55,7 +55,7 @@ public static class Scenes
 		camera.AddComponent<Camera>();
 		camera.transform.rotation = Quaternion.Euler(60, 0, 0);
 		camera.AddComponent<CameraMovement>();
-		camera.AddComponent<ProgressPoint>().catchUpSpeed = new AnimationCurve(new Keyframe(0, 0), new Keyframe(10, 0.1f));
+		camera.AddComponent<ProgressPoint>().catchUpSpeed = new AnimationCurve(new Keyframe(0, 0), new Keyframe(10, 6));
 
 		var terrain = Add<BoxCollider>("Terrain");
 		terrain.gameObject.tag = Tags.TERRAIN;

@@ -108,8 +108,8 @@ public class ProgressPoint : SceneSingleton<ProgressPoint>
 			// The means that the progress point has advanced beyond the threshold of the autmatic tracking and need to catch up
 			if(isCatchingUp)
 			{
-				// The curve value is added once per frame without Time.deltaTime.
-				LevelProgressPoint += new Vector3(0,0, catchUpSpeed.Evaluate(advancementZ));
+				// The curve gives the catch-up speed in units per second.
+				LevelProgressPoint += new Vector3(0,0, catchUpSpeed.Evaluate(advancementZ) * Time.deltaTime);
 			}
 		}
 	}

@@ -43,6 +43,19 @@ public class CameraAndPauseTests : GameTest
 	}
 
 	[Fact]
+	public void APointStartedFarBehindTheHerdCatchesUpByTimeNotByFrame()
+	{
+		OpenLevel("Level03", 1);
+		SwipeForward(AllSheep[0]);
+		Seconds(4);
+		// As the broken tutorial wall does.
+		Point.IsMoving = true;
+		Host.Frame();
+
+		Assert.InRange(Point.LevelProgressPoint.z, 0.05f, 0.2f);
+	}
+
+	[Fact]
 	public void Level01AndLevel03StartStandingStill()
 	{
 		foreach (var level in new[] { "Level01", "Level03" })
