@@ -48,6 +48,8 @@ public class EatSpeedConsumable : MonoBehaviour {
 		}
 		
 		public void ProxyUpdateIcon (float flowerTimer, float timeUntilRevert) {
+				// A new boost replaces the running one, so only its own end resets the timer.
+				StopAllCoroutines ();
 				StartCoroutine (UpdateIcon (timeUntilRevert));
 		}
 

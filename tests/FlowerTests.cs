@@ -112,6 +112,24 @@ public class FlowerTests : GameTest
 	}
 
 	[Fact]
+	public void ASecondUseWithinTheBoostGetsItsWholeBoost()
+	{
+		OpenLevel("Level02", 1);
+		var button = Button(2);
+		int resets = 0;
+		LevelEvents.NoArgumentAction reset = () => resets++;
+		LevelEvents.OnResetFlowerTimer += reset;
+		button.UseConsumable();
+		Seconds(2);
+		button.UseConsumable();
+		Seconds(2.5f);
+		Assert.Equal(0, resets);
+		Seconds(1);
+		LevelEvents.OnResetFlowerTimer -= reset;
+		Assert.Equal(1, resets);
+	}
+
+	[Fact]
 	public void WithoutStockTheButtonHidesAndUseDoesNothing()
 	{
 		OpenLevel("Level02", 1);
