@@ -98,7 +98,7 @@ public class Cyclops : MonoBehaviour {
                 break;
                 
             case CyclopsState.WALKINGTORAGE:
-                this.positionOffset += this.positionOffsetIncreasePerSecond * Time.deltaTime;
+                this.positionOffset = Mathf.Min(this.positionOffset + this.positionOffsetIncreasePerSecond * Time.deltaTime, cyclopsNearTempleThreshold);
                 break;
                 
             case CyclopsState.RAGING:
@@ -113,8 +113,7 @@ public class Cyclops : MonoBehaviour {
         
         if (currentCyclopsState == CyclopsState.WALKINGTORAGE)
         {
-            // The offset is clamped to the threshold on the frame the threshold is crossed, so any
-            // overshoot from a large deltaTime is removed.
+            // The offset stops at the threshold, so a large deltaTime cannot carry the giant past it.
             if (positionOffset >= cyclopsNearTempleThreshold)
             {
                 currentCyclopsState = CyclopsState.RAGING;

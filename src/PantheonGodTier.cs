@@ -129,6 +129,7 @@ public class PantheonGodTier : PantheonGodBuyable {
 				if (god == this.god && level == tier) {
 						highlight = true;
 						image.enabled = true;
+						image.color = iconBackgroundColor;
 				}
 		}
 

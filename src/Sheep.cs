@@ -508,7 +508,8 @@ public class Sheep : MonoBehaviour
 			//Pillar life cycle is tighly tied to current animation
 			//yikes - assuming a lot about hierarchies and members <.<
 			this.suppressingPillar = c.gameObject.transform.parent.GetComponent<UpperPillar>();
-			// The sheep returns from SQUASHED when the pillar is destroyed.
+			// The sheep returns from SQUASHED when the pillar is destroyed, told once.
+			this.suppressingPillar.OnPillarDestruction -= this.HandlePillarDestruction;
 			this.suppressingPillar.OnPillarDestruction += this.HandlePillarDestruction;
 		}
 	}
@@ -565,6 +566,8 @@ public class Sheep : MonoBehaviour
 	private void OnDestroy() {
 		LevelEvents.OnFlowerSpeedChange -= this.OnConsumableUse;
 		LevelEvents.OnResetFlowerTimer -= this.OnResetFlowerTimer;
+		if(this.suppressingPillar != null)
+			this.suppressingPillar.OnPillarDestruction -= this.HandlePillarDestruction;
 	}
 	#endregion
 }

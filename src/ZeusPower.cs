@@ -182,9 +182,10 @@ public class ZeusPower : SceneSingleton<ZeusPower> {
 				// camera.
 				RaycastHit[] hits = Physics.SphereCastAll (ray, lightningRadius, cameraHeight * 2);
 				RaycastHit mainHit = new RaycastHit ();
-				// If the terrain ray misses, mainHit keeps its default point, so the bolt and
-				// scorch mark appear at the world origin.
-				Physics.Raycast (ray, out mainHit, cameraHeight * 2, LayerMask.GetMask ("Terrain"));
+				// A tap with no terrain under it strikes nothing; the power stays selected.
+				if (!Physics.Raycast (ray, out mainHit, cameraHeight * 2, LayerMask.GetMask ("Terrain"))) {
+						return;
+				}
 				audio.loop = false;
 
 				SceneSingleton<CameraMovement>.Instance.shakeDistance = shakeIntensity;
@@ -234,7 +235,7 @@ public class ZeusPower : SceneSingleton<ZeusPower> {
 										Sheep sheep = hitInfo.collider.GetComponent<Sheep> ();
 										// Squashed or dead sheep are not swiped again.
 										if (sheep.State != Sheep.SheepState.SQUASHED && sheep.State != Sheep.SheepState.DEAD) {
-												sheep.transform.LookAt (direction);
+												sheep.transform.LookAt (sheep.transform.position + direction);
 												sheep.VelocityAfterSwipe = direction * throwForce * sheepThrowForceMultiplier;
 												sheep.ChangeState (Sheep.SheepState.SWIPED);
 										}
