@@ -102,7 +102,6 @@ public class Wind : MonoBehaviour
     
     sheepLayerMask = (1 << LayerMask.NameToLayer("Sheep"));
     foliageLayerMask = (1 << LayerMask.NameToLayer ("Foliage"));
-    sheepLayerMask = (1 << LayerMask.NameToLayer("Sheep"));
 
     backgroundAudioSource = gameObject.AddComponent<AudioSource> ();
     foregroundAudioSource = gameObject.AddComponent<AudioSource> ();
