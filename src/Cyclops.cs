@@ -45,7 +45,7 @@ public class Cyclops : MonoBehaviour {
     private Animator animator;
     private Bounds skinnedMeshBounds;
     private IList<GameObject> currentlyGrabbedSheep;
-    private AudioPool audio;
+    private AudioPool audioPool;
     /// <summary>
     /// Starts at 1, the resting offset that RETREATING returns to.
     /// </summary>
@@ -60,8 +60,8 @@ public class Cyclops : MonoBehaviour {
     
     #region Methods_Unity
     public void Start () {
-        audio = AudioPool.Instance;
-        audio.PlaySound(-1, cyclopsVolume, this.audioClips.enterCyclops);
+        audioPool = AudioPool.Instance;
+        audioPool.PlaySound(-1, cyclopsVolume, this.audioClips.enterCyclops);
         animator = GetComponent <Animator>();
         currentlyGrabbedSheep = new List<GameObject>();
         skinnedMeshBounds =  modelGeo.GetComponent<SkinnedMeshRenderer>().localBounds;
@@ -119,7 +119,7 @@ public class Cyclops : MonoBehaviour {
                 currentCyclopsState = CyclopsState.RAGING;
                 positionOffset = cyclopsNearTempleThreshold;
                 animator.SetBool("Enraged", true);
-                audio.PlaySound(-1, cyclopsVolume, this.audioClips.rageFit);
+                audioPool.PlaySound(-1, cyclopsVolume, this.audioClips.rageFit);
             }
         }
         else if(currentCyclopsState == CyclopsState.ADVANCING && positionOffset > this.cyclopsInDangerzoneThreshold)
@@ -159,19 +159,19 @@ public class Cyclops : MonoBehaviour {
             trailCyclopsHand.enabled = true;
             this.animator.SetTrigger("GrabRight");
             
-            audio.PlaySound(-1, cyclopsVolume, this.audioClips.grab);
+            audioPool.PlaySound(-1, cyclopsVolume, this.audioClips.grab);
         }
     }
     
-    public void OnCollisionEnter(Collision collider)
+    public void OnCollisionEnter(Collision collision)
     {
-        if (collider.gameObject.tag == "Sheep" || collider.gameObject.tag == "Ball")
+        if (collision.gameObject.tag == "Sheep" || collision.gameObject.tag == "Ball")
         {
             // Sheep are only caught while the Grab animation state is active; touches at other
             // times pass.
             if (animator.GetCurrentAnimatorStateInfo(0).IsName("Grab"))
             {
-                var sheep = collider.gameObject.GetComponent<Sheep>();
+                var sheep = collision.gameObject.GetComponent<Sheep>();
                 // The caught object is parented to the palm at its origin so that it follows the
                 // hand animation.
                 sheep.ChangeState(Sheep.SheepState.DEAD);
@@ -203,13 +203,13 @@ public class Cyclops : MonoBehaviour {
         if (currentlyGrabbedSheep.Count > 0)
         {
             this.animator.SetTrigger("GrabSucceed");
-            audio.PlaySound(-1, cyclopsVolume, this.audioClips.snatch);
+            audioPool.PlaySound(-1, cyclopsVolume, this.audioClips.snatch);
         }
         else
         {
             this.animator.SetTrigger("GrabFail");
 
-            audio.PlaySound(-1, cyclopsVolume, this.audioClips.grabFail);
+            audioPool.PlaySound(-1, cyclopsVolume, this.audioClips.grabFail);
         }
     }
     
