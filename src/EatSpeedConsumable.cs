@@ -47,7 +47,7 @@ public class EatSpeedConsumable : MonoBehaviour {
 				return amount;
 		}
 		
-		public void ProxyUpdateIcon (float flowerTimer, float timeUntilRevert) {
+		public void ProxyUpdateIcon (float speedChange, float timeUntilRevert) {
 				// A new boost replaces the running one, so only its own end resets the timer.
 				StopAllCoroutines ();
 				StartCoroutine (UpdateIcon (timeUntilRevert));
