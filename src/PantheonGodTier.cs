@@ -29,11 +29,11 @@ public class PantheonGodTier : PantheonGodBuyable {
 		 */
 		public void ClickTierUpgrade () {
 				GodPower godPower = IOManager.PlayerStatistics.GetGodPower (god);
-				bool isBuyable = true;
+				bool isNotBuyable = true;
 				// Only the tier right after the owned level is announced with isBuyable set; any
 				// other tier, including when the power is not owned, is sent without it.
 				if (godPower != null && tier == godPower.Level + 1) {
-						isBuyable = false;
+						isNotBuyable = false;
 						var tierDetails = new TierDetails () {
 								tier = tier,
 								description = GetProperLocalizationGodTierDescription (tier),
@@ -42,7 +42,7 @@ public class PantheonGodTier : PantheonGodBuyable {
 						};
 						PantheonEvents.FireOnActivateTier (tierDetails);
 				}
-				if (isBuyable) {
+				if (isNotBuyable) {
 						var tierDetails = new TierDetails () {
 								tier = tier,
 								description = GetProperLocalizationGodTierDescription (tier),
